@@ -719,8 +719,7 @@ namespace GestorEcomm
                 {
                     i++;
                     filters.Clear();
-                    filters = new Dictionary<string, string> { { "page", i.ToString() } };
-                    filters = new Dictionary<string, string> { { "status", "processing" } };
+                    filters = new Dictionary<string, string> { { "page", i.ToString() }, { "status", "processing" } };
                     List<StormsOrder> pedidos = api.wc.Order.GetAll(filters).Result;
                     foreach (StormsOrder p in pedidos)
                     {
