@@ -25,15 +25,17 @@ namespace IntegracaoAmazon
             {
                 Dictionary<string, string> config = Configuracao.Ler();
                 string chave = Path.GetFileName(filePath);
-                AmazonS3Client s3 = new AmazonS3Client(config["S3AccessKey"], config["S3SecretKey"], new AmazonS3Config { ServiceURL = config["S3ServiceUrl"], ForcePathStyle = true });
-                s3.PutObjectAsync(new PutObjectRequest
+                using (AmazonS3Client s3 = new AmazonS3Client(config["S3AccessKey"], config["S3SecretKey"], new AmazonS3Config { ServiceURL = config["S3ServiceUrl"], ForcePathStyle = true }))
                 {
-                    BucketName = config["S3Bucket"],
-                    Key = chave,
-                    FilePath = filePath,
-                    CannedACL = S3CannedACL.PublicRead,
-                    UseChunkEncoding = false
-                }).GetAwaiter().GetResult();
+                    s3.PutObjectAsync(new PutObjectRequest
+                    {
+                        BucketName = config["S3Bucket"],
+                        Key = chave,
+                        FilePath = filePath,
+                        CannedACL = S3CannedACL.PublicRead,
+                        UseChunkEncoding = false
+                    }).GetAwaiter().GetResult();
+                }
                 return new ObjetoCriado { Chave = chave, URLPublica = config["S3ServiceUrl"].TrimEnd('/') + "/" + config["S3Bucket"] + "/" + chave };
             }
             catch (Exception ex)

@@ -14,8 +14,9 @@ namespace WooCommerceNET
     public class RestAPI
     {
         private static readonly JsonSerializerSettings settings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
-        private readonly HttpClient http = new HttpClient();
+        private static readonly HttpClient http = new HttpClient();
         private readonly string url;
+        private readonly AuthenticationHeaderValue auth;
 
         // Called with every answer, before it is read.
         public Action<HttpResponseMessage> ResponseFilter { get; set; }
@@ -23,7 +24,7 @@ namespace WooCommerceNET
         public RestAPI(string url, string key, string secret)
         {
             this.url = url;
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(key + ":" + secret)));
+            auth = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(key + ":" + secret)));
         }
 
         public async Task<T> SendRequest<T>(HttpMethod method, string endpoint, object body = null, Dictionary<string, string> parms = null)
@@ -33,6 +34,7 @@ namespace WooCommerceNET
                 endpoint += "?" + string.Join("&", parms.Select(x => Uri.EscapeDataString(x.Key) + "=" + Uri.EscapeDataString(x.Value)));
             }
             var request = new HttpRequestMessage(method, url + endpoint);
+            request.Headers.Authorization = auth;
             if (body != null)
             {
                 request.Content = new StringContent(JsonConvert.SerializeObject(body, settings), Encoding.UTF8, "application/json");
