@@ -193,12 +193,13 @@ namespace GestorEcomm
                 int iTag = 0;
                 foreach (string tag in Regex.Split(tagsProduto, ";"))
                 {
+                    Array.Resize(ref tagsLista, Math.Max(tagsLista.Length, iTag + 1));
                     tagsLista[iTag] = tag;
                     iTag += 1;
                 }
 
                 var l_Tags = api.wc.Tag.GetAll().Result;
-                var tags_linhas = l_Tags.Where(x => x.name.Equals(tagsLista[0]) || x.name.Equals(tagsLista[1]));
+                var tags_linhas = l_Tags.Where(x => tagsLista.Contains(x.name));
                 var new_tags = new List<ProductTagLine>();
                 foreach (var tag in tags_linhas)
                 {
@@ -358,11 +359,14 @@ namespace GestorEcomm
                 on_sale = (onSale == "1" ? true : false)
             };
 
-            string[] spImages  = Regex.Split(images, ";");
-            p.images = new List<ProductImage>();
-            for (i = 0; i < spImages.Length;i++)
+            if (images != "")
             {
-                p.images.Add(new ProductImage(){ src = spImages[i], position = i});
+                string[] spImages  = Regex.Split(images, ";");
+                p.images = new List<ProductImage>();
+                for (i = 0; i < spImages.Length;i++)
+                {
+                    p.images.Add(new ProductImage(){ src = spImages[i], position = i});
+                }
             }
             try
             {
@@ -465,7 +469,7 @@ namespace GestorEcomm
             }
             catch (Exception ex)
             {
-                return "Erro: " + ex.Message + "/" + ex.InnerException.Message;
+                return "Erro: " + ex.Message + "/" + ex.InnerException?.Message;
             }
         }
 
@@ -560,7 +564,7 @@ namespace GestorEcomm
             }
             catch (Exception ex)
             {
-                return "Erro: " + ex.Message + "/" + ex.InnerException.Message;
+                return "Erro: " + ex.Message + "/" + ex.InnerException?.Message;
             }
         }
 
@@ -593,7 +597,7 @@ namespace GestorEcomm
             }
             catch (Exception ex)
             {
-                return "Erro: " + ex.Message + "/" + ex.InnerException.Message;
+                return "Erro: " + ex.Message + "/" + ex.InnerException?.Message;
             }
         }
 
@@ -662,7 +666,7 @@ namespace GestorEcomm
             string v = string.Empty;
             foreach (var linhaItem in lineitem)
             {
-                var valor = linhaItem.meta_data.FirstOrDefault(x => x.key == "_base_st").value;
+                var valor = linhaItem.meta_data.FirstOrDefault(x => x.key == "_base_st")?.value;
                 if (v == null)
                 {
                     v = "";
@@ -933,7 +937,7 @@ namespace GestorEcomm
             }
             catch (Exception ex)
             {
-                return "Erro:  Upload images - " + ex.Message + "/" + ex.InnerException.Message;
+                return "Erro:  Upload images - " + ex.Message + "/" + ex.InnerException?.Message;
             }
         }
 
@@ -943,7 +947,7 @@ namespace GestorEcomm
             {
                 WooCommerceAPIClient client = new WooCommerceAPIClient();
                 List<CalculoST> l_calculost = new List<CalculoST>();
-                string[] tabela = tabelaST.Split('|');
+                string[] tabela = tabelaST.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < tabela.Count(); i++)
                 {
                     string[] linhaTabela = tabela[i].Split(';');
@@ -969,7 +973,7 @@ namespace GestorEcomm
                 return retorno;
             } catch (Exception ex)
             {
-                return "Erro: " + ex.Message + "/" + ex.InnerException.Message;
+                return "Erro: " + ex.Message + "/" + ex.InnerException?.Message;
             }
 
         }
@@ -1126,13 +1130,16 @@ namespace GestorEcomm
 
             // Add custom attribute
             ProductAttribute segmento_attribute = l_attributes.Where(x => x.name.Equals("Segmento")).FirstOrDefault();
-            l_attribute_lines.Add(new ProductAttributeLine()
+            if (segmento_attribute != null)
+            {
+                l_attribute_lines.Add(new ProductAttributeLine()
                 {
                     id = segmento_attribute.id,
                     visible = true,
                     position = 0,
                     options = segmento.Split(new string[] { ", " }, StringSplitOptions.None).ToList()
-            });
+                });
+            }
 
             ProductAttribute linha_attribute = l_attributes.Where(x => x.name.Equals("Linha")).FirstOrDefault();
             if (linha_attribute != null)
@@ -1180,12 +1187,13 @@ namespace GestorEcomm
                 int iTag = 0;
                 foreach (string tag in Regex.Split(tagsProduto, ";"))
                 {
+                    Array.Resize(ref tagsLista, Math.Max(tagsLista.Length, iTag + 1));
                     tagsLista[iTag] = tag;
                     iTag += 1;
                 }
                 
                 var l_Tags = api.wc.Tag.GetAll().Result;
-                var tags_linhas = l_Tags.Where(x => x.name.Equals(tagsLista[0]) || x.name.Equals(tagsLista[1]));
+                var tags_linhas = l_Tags.Where(x => tagsLista.Contains(x.name));
                 var new_tags = new List<ProductTagLine>();
                 foreach (var tag in tags_linhas)
                 {

@@ -75,8 +75,10 @@ public class PedidoTests
     public void GetItensPedido_TrazCadaItem()
     {
         StormsOrder p = CriarPedido("processing");
+        p.line_items[1].meta_data.RemoveAll(x => x.key == "_base_st");
+        api.wc.Order.Update(p.id.Value, p).Wait();
 
-        Assert.Equal("SKU-A|Filtro SKU-A|49.5|2|99.0|12.34|#SKU-B|Filtro SKU-B|49.5|2|99.0|5|#", conexao.GetItensPedido(p.id.ToString()));
+        Assert.Equal("SKU-A|Filtro SKU-A|49.5|2|99.0|12.34|#SKU-B|Filtro SKU-B|49.5|2|99.0||#", conexao.GetItensPedido(p.id.ToString()));
     }
 
     [Fact]

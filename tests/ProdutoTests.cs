@@ -33,17 +33,17 @@ public class ProdutoTests
     {
         int? cat1 = api.wc.Category.Add(new ProductCategory { name = Novo("Motor") }).Result.id;
         int? cat2 = api.wc.Category.Add(new ProductCategory { name = Novo("Filtros") }).Result.id;
-        string tag1 = Novo("Novo"), tag2 = Novo("Oferta");
-        Assert.Equal("TRUE", conexao.CriarTags(tag1 + ";" + tag2));
+        string tag1 = Novo("Novo"), tag2 = Novo("Oferta"), tag3 = Novo("Promo");
+        Assert.Equal("TRUE", conexao.CriarTags(tag1 + ";" + tag2 + ";" + tag3));
 
         string id = conexao.CriarProduto(Novo("SKU"), "Filtro de óleo", "1", "1", "desc", "curta", "10.50", "9.90", "", "", "", "", "7", "0.5",
             "10", "5", "4", "", "", "", cat1 + ";" + cat2, "", "http://img/a.png;http://img/b.png", "", "", "0", "5", "1", "0",
-            tag1 + ";" + tag2, "1", "Motor", "Leve", "Auto, Moto", "Filtros");
+            tag1 + ";" + tag2 + ";" + tag3, "1", "Motor", "Leve", "Auto, Moto", "Filtros");
 
         StormsProduct p = api.wc.Product.Get(int.Parse(id)).Result;
         Assert.Equal(new[] { cat1, cat2 }, p.categories.Select(x => x.id));
         Assert.Equal(new[] { "http://img/a.png", "http://img/b.png" }, p.images.Select(x => x.src));
-        Assert.Equal(new[] { tag1, tag2 }, p.tags.Select(x => x.name).OrderBy(x => x == tag2));
+        Assert.Equal(new[] { tag1, tag2, tag3 }, p.tags.Select(x => x.name));
         List<ProductAttribute> atributos = api.wc.Attribute.GetAll().Result;
         Assert.Equal(new[] { "Segmento:Auto|Moto", "Linha:Leve", "Aplicação:Motor", "Grupo de Função:Filtros" },
             p.attributes.Select(a => atributos.First(x => x.id == a.id).name + ":" + string.Join("|", a.options)));
@@ -66,6 +66,19 @@ public class ProdutoTests
             "10", "5", "4", "", "", "", "", "", "http://img/z.png", "", "", "0", "5", "0", "0", "", "0"));
         p = api.wc.Product.Get(id).Result;
         Assert.Equal(new object[] { "publish", 12m, 3, "http://img/z.png" }, new object[] { p.status, p.regular_price, p.stock_quantity, p.images.Single().src });
+        Assert.Equal("Filtro 2", conexao.AlterarProduto2(id, sku, "Filtro 2", "1", "1", "d3", "c3", "12", "11", "", "", "", "", "3", "0.6",
+            "10", "5", "4", "", "", "", "", "", "", "", "", "0", "5", "0", "0", "", "0"));
+        Assert.Equal("http://img/z.png", api.wc.Product.Get(id).Result.images.Single().src);
+
+        // Loja sem o atributo Segmento, e mais de duas tags.
+        string tags = Novo("T") + ";" + Novo("T") + ";" + Novo("T");
+        conexao.CriarTags(tags);
+        api.wc.Attribute.Delete(api.wc.Attribute.GetAll().Result.First(x => x.name == "Segmento").id.Value).Wait();
+        string r = conexao.AlterarProduto(id, sku, "Filtro novo", "0", "0", "d2", "c2", "11", "10", "", "", "", "", "4", "0.6",
+            "10", "5", "4", "", "", "", "", "", "", "", "", "0", "5", "0", "1", tags, "0", "Motor", "Pesada", "Agro", "Filtros");
+        api.wc.Attribute.Add(new ProductAttribute { name = "Segmento" }).Wait();
+        Assert.Equal(id.ToString(), r);
+        Assert.Equal(tags, string.Join(";", api.wc.Product.Get(id).Result.tags.Select(x => x.name)));
     }
 
     [Fact]
@@ -84,6 +97,7 @@ public class ProdutoTests
         string sku = Novo("SKU");
         int? id = NovoProduto(sku).id;
 
+        Assert.StartsWith("Erro: ", conexao.DeletarProduto("abc"));
         Assert.Equal(id.ToString(), conexao.DeletarProduto(id.ToString()));
         Assert.Equal("False", conexao.GetProduct(sku));
     }
@@ -109,6 +123,7 @@ public class ProdutoTests
 
         Assert.Equal("7", conexao.GetQuantidadeEstoque(sku));
         Assert.Equal("3", conexao.AtualizarEstoque(sku, "3"));
+        Assert.StartsWith("Erro: ", conexao.AtualizarEstoque(sku, ""));
         Assert.Equal("3", conexao.GetQuantidadeEstoque(sku));
     }
 
@@ -122,6 +137,7 @@ public class ProdutoTests
         Assert.Equal("20.0;18.0", conexao.GetPreco(sku));
         Assert.True(api.wc.Product.Get(id).Result.on_sale);
         Assert.Equal("15;15", conexao.AtualizarPreco(sku, "15", "", "no", "", ""));
+        Assert.StartsWith("Erro: ", conexao.AtualizarPreco(sku, "", "", "no", "", ""));
         Assert.Equal("15.0;15.0", conexao.AtualizarFeatured(sku, "1"));
         StormsProduct p = api.wc.Product.Get(id).Result;
         Assert.Equal(new bool?[] { true, false }, new[] { p.featured, p.on_sale });
@@ -181,7 +197,8 @@ public class ProdutoTests
     public void CarregarTabelaST_SubstituiATabela()
     {
         string[] primeira = conexao.carregarTabelaST("SP;RJ;18;12;40;4;50;2;A|SP;MG;18;12;40;4;50;2;A").Split(';');
-        string[] segunda = conexao.carregarTabelaST("SP;PR;18;12;40;4;50;2;A").Split(';');
+        string[] segunda = conexao.carregarTabelaST("SP;PR;18;12;40;4;50;2;A|").Split(';');
+        Assert.StartsWith("Erro: ", conexao.carregarTabelaST("SP;RJ;18"));
 
         Assert.Equal(new[] { "true", "2" }, new[] { primeira[0], primeira[3] });
         Assert.Equal(new[] { "true", "2", "1" }, new[] { segunda[0], segunda[2], segunda[3] });
@@ -206,6 +223,7 @@ public class ProdutoTests
         Assert.Equal("Erro: Produto não Encontrado", conexao.AtualizarPreco(sku, "1", "", "no", "", ""));
         Assert.Equal("Erro: Produto não encontrado", conexao.AtualizarFeatured(sku, "1"));
         Assert.Equal("Erro: Item não encontrado", conexao.GetPreco(sku));
+        Assert.StartsWith("Erro:  Upload images - ", conexao.UploadImagemUrl(sku, "http://img/x.png"));
         Assert.StartsWith("Erro: Envio Arquivo FTP:S3 - ", conexao.loadImagemUrl("/nao/existe/" + sku + ".png"));
     }
 }
